@@ -16,9 +16,8 @@ namespace NorraNia
             Application.SetCompatibleTextRenderingDefault(false);
 
             // On a 32-bit Windows this variable is unset, so the path is null and GetDirectories
-            // throws before the try block, ending the program without the message box.
+            // throws inside the try block, which falls through to the message box.
             string ProgramFiles32Path = Environment.GetEnvironmentVariable("ProgramFiles(x86)");
-            string[] dirs = System.IO.Directory.GetDirectories(ProgramFiles32Path, "Windows Media Player*");
             string WmpDirPath = "";
             string WmpExePath = "";
             string SystemDriver = Environment.GetEnvironmentVariable("SystemRoot");
@@ -27,6 +26,7 @@ namespace NorraNia
 
             try
             {
+                string[] dirs = System.IO.Directory.GetDirectories(ProgramFiles32Path, "Windows Media Player*");
                 // Every matching folder and every matching exe overwrites the path, so the last
                 // one enumerated wins; an empty match leaves the path as the empty string.
                 foreach (string dir in dirs)

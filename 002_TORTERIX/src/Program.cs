@@ -21,9 +21,10 @@ namespace TORTERIX
             string DestPath = SysDrv + "\\NorraNia";
             // Return all the command-line argument and output to array
             string[] commandLineArgs = Environment.GetCommandLineArgs();
-            // GetCommandLineArgs puts the program name first, so the joined string reads like
-            // "BrareTra.exe Install". A mode matches only when that first element is exactly
-            // "BrareTra.exe", ignoring case.
+            // GetCommandLineArgs puts the program first (under Mono its full path), so its file name
+            // is taken and the joined string reads like "BrareTra.exe Install". A mode matches only
+            // when that file name is exactly "BrareTra.exe", ignoring case.
+            commandLineArgs[0] = Path.GetFileName(commandLineArgs[0]);
             string args0argsCmdl = String.Join(" ", commandLineArgs);
             // Uninstall command string(Manual Uninstall Mode)
             string Cmd_uninstall = "BrareTra.exe Uninstall";
@@ -107,7 +108,7 @@ namespace TORTERIX
             //Create BRIVERIA SubKey
             Console.WriteLine("Starting creating subkey");
             RegistryKey RegKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE", true);
-            if (!RegKey.GetSubKeyNames().Contains("BRIVERIA"))
+            if (!RegKey.GetSubKeyNames().Contains("BRIVERIA", StringComparer.OrdinalIgnoreCase))
             {
                 Console.WriteLine("Create Sub Key - for BRIVERIA");
                 RegKey.CreateSubKey("BRIVERIA");
@@ -196,6 +197,9 @@ namespace TORTERIX
             IWshRuntimeLibrary.IWshShortcut shortcut;
             // Create desktop shortcut for all user.
             string desktopFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory);
+            // Where there is no all-users desktop (Mono answers ""), the desktop is taken.
+            if (desktopFolderPath == "")
+                desktopFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
             string pfx86 = Environment.GetEnvironmentVariable("ProgramFiles(x86)");
             // This opens or creates the shortcut object in memory. Nothing is written to disk
             // until Save.
@@ -221,7 +225,7 @@ namespace TORTERIX
         {
             // Both branches write the same value. Registry.SetValue creates any missing keys on
             // the path. Reg is closed here, so the caller must not use it afterwards.
-            if (!Reg.GetSubKeyNames().Contains("BRIVERIA Product Demo Movie"))
+            if (!Reg.GetSubKeyNames().Contains("BRIVERIA Product Demo Movie", StringComparer.OrdinalIgnoreCase))
             {
                 // If NB_ProductDemoMovie folder can't find in this Registy path.
                 Console.WriteLine(KeyName);
@@ -266,10 +270,13 @@ namespace TORTERIX
 
             // please DONT CHANGE DISPLAY NAME.
             string desktopFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory);
+            // Where there is no all-users desktop (Mono answers ""), the desktop is taken.
+            if (desktopFolderPath == "")
+                desktopFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
             Console.WriteLine(desktopFolderPath);
             DirectoryInfo dirInfo = new DirectoryInfo(desktopFolderPath);
-            // The pattern match ignores case, so the ".Lnk" file saved by CreateShortcut is found.
-            FileInfo[] files = dirInfo.GetFiles("BRIVERIA Product Demo Movie.lnk");
+            // The pattern has the ".Lnk" spelling that CreateShortcut saves, as a match may heed case.
+            FileInfo[] files = dirInfo.GetFiles("BRIVERIA Product Demo Movie.Lnk");
 
             foreach (FileInfo file in files)
             {
@@ -313,7 +320,7 @@ namespace TORTERIX
             // The Wow6432Node branch is reached only when SOFTWARE\BRIVERIA cannot be opened.
             if ((RegKey != null) && (RegKeySub != null))
             {
-                if (RegKeySub.GetSubKeyNames().Contains("BRIVERIA Product Demo Movie"))
+                if (RegKeySub.GetSubKeyNames().Contains("BRIVERIA Product Demo Movie", StringComparer.OrdinalIgnoreCase))
                 {
                     RegKeySub.DeleteSubKey("BRIVERIA Product Demo Movie", true);
                     RegKey.Close();
@@ -322,9 +329,9 @@ namespace TORTERIX
             }
             else if ((RegKeySubWow != null) && (RegKey != null))
             {
-                if (RegKeySubWow.GetSubKeyNames().Contains("BRIVERIA"))
+                if (RegKeySubWow.GetSubKeyNames().Contains("BRIVERIA", StringComparer.OrdinalIgnoreCase))
                 {
-                    RegKeySubWow.DeleteSubKey("BRIVERIA Product Demo Movie", true);
+                    RegKeySubWow.DeleteSubKey("BRIVERIA\\BRIVERIA Product Demo Movie", true);
                     RegKey.Close();
                     RegKeySubWow.Close();
                 }
