@@ -58,6 +58,25 @@ namespace Tests
             Assert.Equal("2.5.1", Machine.Registry(root, ReadVersion));
             string shortcut = File.ReadAllText(Path.Combine(root, "Users", "Public", "Desktop", "BRIVERIA Product Demo Movie.Lnk"));
             Assert.Contains("TargetPath=" + root + "/Windows\\NorraNia\\BRIVERIA Product Demo Movie.exe", shortcut);
+
+            // Started by its name without ".exe", it installs as well.
+            root = Machine.NewRoot();
+            string package = Package(root);
+            File.Copy(Path.Combine(package, "BrareTra.exe"), Path.Combine(package, "BrareTra"));
+            Assert.Contains("Install Finish!", Machine.Run(root, package, "mono", "BrareTra", "Install"));
+        }
+
+        [Fact]
+        public void InstallWithoutTheMovieStopsBeforeTheShortcut()
+        {
+            string root = Machine.NewRoot();
+            string package = Package(root);
+            File.Delete(Path.Combine(package, "Demo.mp4"));
+            string output = Machine.Run(root, package, "sh", "-c", "mono BrareTra.exe Install 2>&1");
+
+            Assert.Contains("The process failed", output);
+            Assert.DoesNotContain("Unhandled Exception", output);
+            Assert.False(File.Exists(Path.Combine(root, "Users", "Public", "Desktop", "BRIVERIA Product Demo Movie.Lnk")));
         }
 
         [Fact]

@@ -21,10 +21,10 @@ namespace TORTERIX
             string DestPath = SysDrv + "\\NorraNia";
             // Return all the command-line argument and output to array
             string[] commandLineArgs = Environment.GetCommandLineArgs();
-            // GetCommandLineArgs puts the program first (under Mono its full path), so its file name
-            // is taken and the joined string reads like "BrareTra.exe Install". A mode matches only
-            // when that file name is exactly "BrareTra.exe", ignoring case.
-            commandLineArgs[0] = Path.GetFileName(commandLineArgs[0]);
+            // GetCommandLineArgs puts the program first, as typed or as a full path, so its name with
+            // ".exe" is taken and the joined string reads like "BrareTra.exe Install". A mode matches
+            // only when that name is exactly "BrareTra.exe", ignoring case.
+            commandLineArgs[0] = Path.GetFileNameWithoutExtension(commandLineArgs[0]) + ".exe";
             string args0argsCmdl = String.Join(" ", commandLineArgs);
             // Uninstall command string(Manual Uninstall Mode)
             string Cmd_uninstall = "BrareTra.exe Uninstall";
@@ -38,9 +38,9 @@ namespace TORTERIX
                 if (String.Compare(args0argsCmdl, Cmd_uninstall, ignoreCase: true) == 0)
                 {
                     DeleteStartupFolderShortcuts();
-                    // The folder must exist, because GetFiles throws otherwise and the registry
-                    // step below then never runs.
-                    DeleteDirectory(DestPath);
+                    // GetFiles throws on a missing folder, so an absent one is skipped.
+                    if (Directory.Exists(DestPath))
+                        DeleteDirectory(DestPath);
                     DeleteRegisterKey();
                     Console.WriteLine("Uninstall Finish!");
                     return;
@@ -81,9 +81,8 @@ namespace TORTERIX
 
         public static void CreateFile()
         {
-            // The INI file and the source files are taken from the current directory, not from the
-            // folder holding the executable.
-            string File_path = Directory.GetCurrentDirectory() + @"\AsNBProductInst.ini";
+            // The INI file and the source files are taken from the folder holding the executable.
+            string File_path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\AsNBProductInst.ini";
 
             int size = 255;
             System.Text.StringBuilder buffer = new System.Text.StringBuilder(size);
@@ -99,7 +98,7 @@ namespace TORTERIX
             string keyValue = AppVer;
 
             string appName = AppName;
-            string Source_path = Directory.GetCurrentDirectory();
+            string Source_path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             string SysDrv = Environment.GetEnvironmentVariable("SystemRoot");
             string DestPath = SysDrv + "\\NorraNia";
 
@@ -169,9 +168,10 @@ namespace TORTERIX
             }
             catch (Exception e)
             {
-                // The failure is only logged, so the check below and the shortcut still run.
+                // The install stops here, so no shortcut is made to files that are missing.
                 Console.WriteLine("The process failed: {0}", e.ToString());
                 Console.WriteLine("Double copying is not allowed, as expected.");
+                Environment.Exit(1);
             }
 
             //Dual Check
