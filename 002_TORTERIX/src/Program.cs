@@ -82,7 +82,8 @@ namespace TORTERIX
         public static void CreateFile()
         {
             // The INI file and the source files are taken from the folder holding the executable.
-            string File_path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\AsNBProductInst.ini";
+            string Source_path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+            string File_path = Source_path + @"\AsNBProductInst.ini";
 
             int size = 255;
             System.Text.StringBuilder buffer = new System.Text.StringBuilder(size);
@@ -98,7 +99,6 @@ namespace TORTERIX
             string keyValue = AppVer;
 
             string appName = AppName;
-            string Source_path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
             string SysDrv = Environment.GetEnvironmentVariable("SystemRoot");
             string DestPath = SysDrv + "\\NorraNia";
 
