@@ -32,7 +32,7 @@ namespace NorraNia
                 foreach (string dir in dirs)
                 {
                     System.Console.WriteLine(dir);
-                    WmpDirPath = String.Copy(dir);
+                    WmpDirPath = dir;
 
                     try
                     {
@@ -42,7 +42,7 @@ namespace NorraNia
                         foreach (string file in files)
                         {
                             System.Console.WriteLine(file);
-                            WmpExePath = String.Copy(file);
+                            WmpExePath = file;
                         }
                     }
                     catch (Exception e)
