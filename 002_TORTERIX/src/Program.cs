@@ -25,7 +25,7 @@ namespace TORTERIX
             // ".exe" is taken and the joined string reads like "BrareTra.exe Install". A mode matches
             // only when that name is exactly "BrareTra.exe", ignoring case.
             commandLineArgs[0] = Path.GetFileNameWithoutExtension(commandLineArgs[0]) + ".exe";
-            string args0argsCmdl = String.Join(" ", commandLineArgs);
+            string commandLine = String.Join(" ", commandLineArgs);
             // Uninstall command string(Manual Uninstall Mode)
             string Cmd_uninstall = "BrareTra.exe Uninstall";
             // Install command string(Manual Install Mode)
@@ -35,7 +35,7 @@ namespace TORTERIX
 
             if (args.Length > 0)
             {
-                if (String.Compare(args0argsCmdl, Cmd_uninstall, ignoreCase: true) == 0)
+                if (String.Compare(commandLine, Cmd_uninstall, ignoreCase: true) == 0)
                 {
                     DeleteStartupFolderShortcuts();
                     // GetFiles throws on a missing folder, so an absent one is skipped.
@@ -45,13 +45,13 @@ namespace TORTERIX
                     Console.WriteLine("Uninstall Finish!");
                     return;
                 }
-                else if (String.Compare(args0argsCmdl, Cmd_install, ignoreCase: true) == 0)
+                else if (String.Compare(commandLine, Cmd_install, ignoreCase: true) == 0)
                 {
                     CreateFile();
                     Console.WriteLine("Install Finish!");
                     return;
                 }
-                else if (String.Compare(args0argsCmdl, Cmd_autosetupInst, ignoreCase: true) == 0)
+                else if (String.Compare(commandLine, Cmd_autosetupInst, ignoreCase: true) == 0)
                 {
                     CreateFile();
                     Console.WriteLine("Install Finish!");
