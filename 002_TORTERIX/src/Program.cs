@@ -37,7 +37,7 @@ namespace TORTERIX
             {
                 if (String.Compare(commandLine, Cmd_uninstall, ignoreCase: true) == 0)
                 {
-                    DeleteStartupFolderShortcuts();
+                    DeleteDesktopShortcuts();
                     // GetFiles throws on a missing folder, so an absent one is skipped.
                     if (Directory.Exists(DestPath))
                         DeleteDirectory(DestPath);
@@ -265,7 +265,7 @@ namespace TORTERIX
             Directory.Delete(target_dir, false);
         }
         // Delete the desktop icon of this application for all users.
-        public static void DeleteStartupFolderShortcuts()
+        public static void DeleteDesktopShortcuts()
         {
 
             // please DONT CHANGE DISPLAY NAME.
