@@ -98,11 +98,8 @@ namespace TORTERIX
             string keyName = @"DisplayVersion";
             string keyValue = AppVer;
 
-            string appName = AppName;
             string SysDrv = Environment.GetEnvironmentVariable("SystemRoot");
             string DestPath = SysDrv + "\\NorraNia";
-
-            string Desttion_path = @DestPath;
 
             //Create BRIVERIA SubKey
             Console.WriteLine("Starting creating subkey");
@@ -121,15 +118,15 @@ namespace TORTERIX
 
             // The Name value is the video file name. It is copied under that name and then renamed
             // to BRIVERIA.mp4.
-            string filefullpath1 = System.IO.Path.Combine(Source_path, appName);
-            string filefullpath2 = System.IO.Path.Combine(Desttion_path, appName);
+            string filefullpath1 = System.IO.Path.Combine(Source_path, AppName);
+            string filefullpath2 = System.IO.Path.Combine(DestPath, AppName);
             string Filename1 = "BRIVERIA Product Demo Movie.ico";
             string Filename2 = "BRIVERIA Product Demo Movie.exe";
             string filefullpath3 = System.IO.Path.Combine(Source_path, Filename1);
-            string filefullpath4 = System.IO.Path.Combine(Desttion_path, Filename1);
+            string filefullpath4 = System.IO.Path.Combine(DestPath, Filename1);
 
             string filefullpath5 = System.IO.Path.Combine(Source_path, Filename2);
-            string filefullpath6 = System.IO.Path.Combine(Desttion_path, Filename2);
+            string filefullpath6 = System.IO.Path.Combine(DestPath, Filename2);
             // Path of the renamed video file BRIVERIA.MP4
             string BRIVERIAPath = SysDrv + "\\NorraNia\\BRIVERIA.mp4";
             try
