@@ -228,14 +228,14 @@ namespace TORTERIX
                 Console.WriteLine(KeyName);
                 Console.WriteLine(KeyValue);
                 //original wow6432node path is "HKEY_LOCAL_MACHINE\\SOFTWARE\\WOW6432Node\\" + params name.
-                Registry.SetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\BRIVERIA\\BRIVERIA Product Demo Movie", KeyName, KeyValue, RegistryValueKind.String); ;
+                Registry.SetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\BRIVERIA\\BRIVERIA Product Demo Movie", KeyName, KeyValue, RegistryValueKind.String);
                 // close 
                 Reg.Close();
                 return;
 
             }
             else
-                Registry.SetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\BRIVERIA\\BRIVERIA Product Demo Movie", KeyName, KeyValue, RegistryValueKind.String); ;
+                Registry.SetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\BRIVERIA\\BRIVERIA Product Demo Movie", KeyName, KeyValue, RegistryValueKind.String);
             // close
             Reg.Close();
 
